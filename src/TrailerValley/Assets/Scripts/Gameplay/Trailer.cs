@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Trailer : MonoBehaviour
+{
+    public Transform ParkingSpotLocation;
+}
