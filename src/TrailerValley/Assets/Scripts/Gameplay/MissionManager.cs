@@ -248,6 +248,8 @@ public class MissionManager : MonoBehaviour
         mission.startLocation = m.startLocation;
         mission.endLocation = m.endLocation;
         mission.cargoLocation = m.cargoLocation;
+        mission.curTrailer = m.curTrailer;
+        mission.missionID = missionID;
         mission.curCategory = m.curCategory;
         mission.CargoClass = m.CargoClass;
         mission.MissionTime = m.MissionTime;
