@@ -106,7 +106,7 @@ public static class Scene
         spawnManager.NPCs.Add(new SpawnManager.TrafficCar { Car = new GameObject("Van") });
 
         Account account = Add<Account>("Account");
-        account.License = License.C;
+        account.License = License.CE;
         account.PlayerLevel = 3;
         account.LastLocation = 2;
 
