@@ -187,10 +187,8 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get => rotation.eulerAngles;
-            set => rotation = new Quaternion(new Vector3(Wrap(value.x), Wrap(value.y), Wrap(value.z)));
+            set => rotation = new Quaternion(new Vector3(Mathf.Wrap(value.x), Mathf.Wrap(value.y), Mathf.Wrap(value.z)));
         }
-
-        static float Wrap(float degrees) => (degrees % 360 + 360) % 360;
     }
 
     public record struct Quaternion(Vector3 eulerAngles)
@@ -231,11 +229,13 @@ namespace UnityEngine
     {
         public static float LerpAngle(float a, float b, float t)
         {
-            float delta = ((b - a) % 360 + 360) % 360;
+            float delta = Wrap(b - a);
             if (delta > 180)
                 delta -= 360;
             return a + delta * Clamp(t, 0, 1);
         }
+        // Degrees in 0..360.
+        internal static float Wrap(float degrees) => (degrees % 360 + 360) % 360;
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int Abs(int value) => Math.Abs(value);
