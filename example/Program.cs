@@ -27,7 +27,9 @@ while (DateTime.Now < stop)
 Console.WriteLine($"After three seconds on the road the clock reads {GameData.instance.Hour:00}:{GameData.instance.Minute:00}");
 
 Host.Frame(KeyCode.M);
-Console.WriteLine($"Pressed M: end screen shown {EndScreen.instance.Panel.activeSelf}, last location {Account.instance.LastLocation}, mission_{n + 1} = {PlayerPrefs.GetInt("mission_" + (n + 1))}");
+Console.WriteLine($"Pressed M in a release build: mission completed {GameData.instance.curMission.Completed}");
+MissionManager.instance.CompleteMission();
+Console.WriteLine($"Delivered: end screen shown {EndScreen.instance.Panel.activeSelf}, last location {Account.instance.LastLocation}, mission_{n + 1} = {PlayerPrefs.GetInt("mission_" + (n + 1))}");
 foreach (AchievementManager.AchievementType type in Enum.GetValues<AchievementManager.AchievementType>())
     Console.WriteLine($"  achievement {type}: {PlayerPrefs.GetInt("achievement_" + type)}");
 

@@ -252,6 +252,8 @@ namespace UnityEngine
 
     public static class Debug
     {
+        // A development build; the host runs a release player unless it sets this.
+        public static bool isDebugBuild { get; set; }
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogError(object message) => Console.Error.WriteLine(message);
     }

@@ -93,7 +93,7 @@ public class GameTests
         GameObject trailer = GameData.instance.curMission.curTrailer;
         Assert.Equal(source.curTrailer.name, trailer.name);
         Assert.Equal(source.cargoLocation.CargoSpawn.position, trailer.transform.position);
-        Host.Frame(KeyCode.M);
+        MissionManager.instance.CompleteMission();
         Assert.Equal(1, PlayerPrefs.GetInt("mission_21"));
     }
 
@@ -111,12 +111,17 @@ public class GameTests
     }
 
     [Fact]
-    public void KeyMCompletesTheMission()
+    public void CompletingEndsTheMissionWhileKeyMDoesNothingInAReleaseBuild()
     {
+        Debug.isDebugBuild = true;
+        Host.Frame(KeyCode.M);
+        Debug.isDebugBuild = false;
         MissionManager.instance.StartCustomMission(3);
         MissionManager.Mission mission = GameData.instance.curMission;
         GameObject trailer = mission.curTrailer;
         Host.Frame(KeyCode.M);
+        Assert.False(mission.Completed);
+        MissionManager.instance.CompleteMission();
         Assert.True(mission.Completed);
         Assert.Equal(1, PlayerPrefs.GetInt("mission_4"));
         Assert.Equal(LocationManager.instance.Locations.IndexOf(mission.endLocation), Account.instance.LastLocation);
@@ -133,7 +138,7 @@ public class GameTests
         MissionManager.instance.truckRented = true;
         GameData.instance.UpdateMission(GameData.instance.GeneratedDailyMissions[1]);
         MenuManager.instance.StartGame();
-        Host.Frame(KeyCode.M);
+        MissionManager.instance.CompleteMission();
         Assert.Equal((1, 0), (Count(Achievement.DailyMission), Count(Achievement.CompleteMission)));
         Assert.Equal(0, Account.instance.CurrentTruck);
         Assert.True(MissionManager.instance.RentPayment.activeSelf);

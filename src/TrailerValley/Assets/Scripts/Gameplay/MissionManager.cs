@@ -81,7 +81,7 @@ public class MissionManager : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.M))
+        if (Debug.isDebugBuild && GameData.instance.curMission != null && Input.GetKeyDown(KeyCode.M))
         {
             CompleteMission();
         }
