@@ -26,25 +26,31 @@ public class GameTests
         List<MissionManager.Mission> board = GameData.instance.CustomMission;
         Constants constants = Constants.instance;
         int license = (int)Account.instance.License;
-        Assert.Equal(20, board.Count);
-        for (int i = 0; i < 20; i++)
+        // Each visit to the menu makes a new board of 20.
+        for (int round = 0; round < 20; round++)
         {
-            MissionManager.Mission mission = board[i];
-            CustomMission slot = MissionManager.instance.customMission[i].GetComponent<CustomMission>();
-            Assert.Equal((MissionManager.MissionCategory)(i % 4), mission.curCategory);
-            Assert.Same(LocationManager.instance.Locations[slot.StartLocation], mission.startLocation);
-            Assert.Equal(Mathf.RoundToInt(constants.BaseXPReward * Mathf.Pow(constants.XpModifier[i], Account.instance.PlayerLevel)), mission.XPReward);
-            Assert.True(mission.Reward > 0);
-            if (slot.useEndLocation)
+            if (round > 0)
+                MissionManager.instance.GenerateMissions();
+            Assert.Equal(20, board.Count);
+            for (int i = 0; i < 20; i++)
             {
-                int reward = constants.BaseRewards[i] * (license + 1);
-                Assert.Same(LocationManager.instance.Locations[slot.EndLocation], mission.endLocation);
-                Assert.Equal(reward + reward / 3 * license, mission.Reward);
+                MissionManager.Mission mission = board[i];
+                CustomMission slot = MissionManager.instance.customMission[i].GetComponent<CustomMission>();
+                Assert.Equal((MissionManager.MissionCategory)(i % 4), mission.curCategory);
+                Assert.Same(LocationManager.instance.Locations[slot.StartLocation], mission.startLocation);
+                Assert.Equal(Mathf.RoundToInt(constants.BaseXPReward * Mathf.Pow(constants.XpModifier[i], Account.instance.PlayerLevel)), mission.XPReward);
+                Assert.True(mission.Reward > 0);
+                if (slot.useEndLocation)
+                {
+                    int reward = constants.BaseRewards[i] * (license + 1);
+                    Assert.Same(LocationManager.instance.Locations[slot.EndLocation], mission.endLocation);
+                    Assert.Equal(reward + reward / 3 * license, mission.Reward);
+                }
+                if (mission.curCategory == MissionManager.MissionCategory.PickUpTrailer)
+                    Assert.Contains(mission.cargoLocation, mission.startLocation.Connections[license].Connections.Concat(mission.startLocation.Connections[license - 1].Connections));
+                else
+                    Assert.Same(mission.startLocation, mission.cargoLocation);
             }
-            if (mission.curCategory == MissionManager.MissionCategory.PickUpTrailer)
-                Assert.Contains(mission.cargoLocation, mission.startLocation.Connections[license].Connections.Concat(mission.startLocation.Connections[license - 1].Connections));
-            else
-                Assert.Same(mission.startLocation, mission.cargoLocation);
         }
     }
 

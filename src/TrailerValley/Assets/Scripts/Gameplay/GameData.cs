@@ -5,7 +5,6 @@ public class GameData : MonoBehaviour
 {
     public static GameData instance;
 
-    public List<MissionManager.Mission> GeneratedMissions = new List<MissionManager.Mission>();
     public List<MissionManager.Mission> GeneratedDailyMissions = new List<MissionManager.Mission>();
     public List<MissionManager.Mission> CustomMission = new List<MissionManager.Mission>();
     public MissionManager.Mission ChristmasMission;

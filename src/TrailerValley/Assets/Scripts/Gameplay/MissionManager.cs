@@ -89,7 +89,7 @@ public class MissionManager : MonoBehaviour
 
     public void GenerateMissions()
     {
-        GameData.instance.GeneratedMissions.Clear();
+        GameData.instance.CustomMission.Clear();
         GameData.instance.ChristmasMission = null;
 
         Location startLocation;
