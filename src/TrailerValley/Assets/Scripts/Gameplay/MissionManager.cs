@@ -137,7 +137,7 @@ public class MissionManager : MonoBehaviour
                         
                         List<Location> list = new List<Location>(startLocation.Connections[playerLicense].Connections);
                         list.AddRange(startLocation.Connections[Mathf.Clamp(playerLicense - 1, 0, 2)].Connections);
-                        if (list.Contains(cargoLocation))
+                        while (list.Contains(cargoLocation))
                         {
                             list.Remove(cargoLocation);
                         }
