@@ -464,7 +464,7 @@ public class MissionManager : MonoBehaviour
 
         int endTime = System.DateTime.Now.Hour * 60 + System.DateTime.Now.Minute;
 
-        AchievementManager.instance.IncrementAchievement(AchievementManager.AchievementType.PlayTime, endTime - startTime);
+        AchievementManager.instance.IncrementAchievement(AchievementManager.AchievementType.PlayTime, (endTime - startTime + 24 * 60) % (24 * 60));
 
 		Account.instance.Save();
     }
