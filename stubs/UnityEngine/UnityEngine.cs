@@ -23,10 +23,10 @@ namespace UnityEngine
 
         // Copies a GameObject with its children and components; a public field that points into the
         // original points at the copy's part. Awake and OnEnable then run on the copy.
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             var map = new Dictionary<Object, Object>();
-            GameObject copy = Copy((GameObject)original, map);
+            GameObject copy = Copy(original as GameObject, map);
             foreach (KeyValuePair<Object, Object> pair in map.Where(p => p.Key is Behaviour))
                 foreach (FieldInfo field in pair.Key.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
                 {
@@ -37,7 +37,7 @@ namespace UnityEngine
             copy.transform.rotation = rotation;
             foreach (KeyValuePair<Object, Object> pair in map.Where(p => p.Key is GameObject))
                 ((GameObject)pair.Value).SetActive(((GameObject)pair.Key).activeSelf);
-            return copy;
+            return copy as T;
         }
 
         static GameObject Copy(GameObject original, Dictionary<Object, Object> map)

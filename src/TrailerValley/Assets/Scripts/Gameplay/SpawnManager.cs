@@ -25,15 +25,11 @@ public class SpawnManager : MonoBehaviour
 
     public GameObject SpawnChristmasTruck()
     {
-        GameObject obj = (GameObject)Instantiate(ChristmasTrailer, Vector3.zero, Quaternion.identity);
-
-        return obj;
+        return Instantiate(ChristmasTrailer, Vector3.zero, Quaternion.identity);
     }
     public GameObject SpawnTrailer()
     {
-        GameObject trailer = (GameObject)Instantiate(GameData.instance.curMission.curTrailer, Vector3.zero, Quaternion.identity);
-       
-        return trailer;
+        return Instantiate(GameData.instance.curMission.curTrailer, Vector3.zero, Quaternion.identity);
     }
 
 
@@ -46,13 +42,12 @@ public class SpawnManager : MonoBehaviour
         {
             if (!c.activeSelf)
             {
-                car = c;
-                return car;
+                return c;
             }
         }
         if (car == null)
         {
-            car = (GameObject)Instantiate(NPCs[rand].Car, Vector3.zero, Quaternion.identity);
+            car = Instantiate(NPCs[rand].Car, Vector3.zero, Quaternion.identity);
             car.transform.parent = transform;
         }
 
