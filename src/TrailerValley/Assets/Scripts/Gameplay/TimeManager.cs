@@ -26,7 +26,7 @@ public class TimeManager : MonoBehaviour {
 
     public float minIntensity;
 
-    private int lastFrame = -1;
+    private int lastSecond = -1;
     private float minutePerRealSecond;
     private float remainder;
     private float AnglePerHour = 15;
@@ -78,28 +78,28 @@ public class TimeManager : MonoBehaviour {
 
     public void InitSun()
     {
-        float THeta = AnglePerHour * GameData.instance.Hour + AnglePerMinute * GameData.instance.Minute - 180;
+        float theta = AnglePerHour * GameData.instance.Hour + AnglePerMinute * GameData.instance.Minute - 180;
         Debug.Log(Sun);
-        Sun.eulerAngles = new Vector3(0, 0, THeta);
+        Sun.eulerAngles = new Vector3(0, 0, theta);
 
-        startAngle = THeta;
-        toAngle = THeta;
+        startAngle = theta;
+        toAngle = theta;
 
         SetIntensity();
 
-        TimePeriod tim = null;
+        TimePeriod period = null;
         for (int i = 0; i < TimeLine.Count; i++)
         {
-            TimePeriod tim2 = TimeLine[i];
-            if (GameData.instance.Hour * 60 + GameData.instance.Minute >= tim2.TimeStart.x * 60 + tim2.TimeStart.y)
+            TimePeriod candidate = TimeLine[i];
+            if (GameData.instance.Hour * 60 + GameData.instance.Minute >= candidate.TimeStart.x * 60 + candidate.TimeStart.y)
             {
-                tim = tim2;
+                period = candidate;
             }
         }
 
-        if (tim != null)
+        if (period != null)
         {
-            curTimePeriod = tim;
+            curTimePeriod = period;
             SetFog();
         }
         else
@@ -119,7 +119,7 @@ public class TimeManager : MonoBehaviour {
         int te = Mathf.RoundToInt(curTimePeriod.TimeEnd.x *60+ curTimePeriod.TimeEnd.y);
 
         int diff = te - ts;
-        int prog = Mathf.RoundToInt((curhour*60) + curmin) - ts;
+        int prog = (curhour*60) + curmin - ts;
 
         float progress = prog * 1.0f / (diff * 1.0f);
 
@@ -143,7 +143,7 @@ public class TimeManager : MonoBehaviour {
     {
         startTime = Time.time;
         startAngle = Sun.eulerAngles.z;
-        toAngle = GameData.instance.Hour * 15 + AnglePerMinute * GameData.instance.Minute - 180;
+        toAngle = GameData.instance.Hour * AnglePerHour + AnglePerMinute * GameData.instance.Minute - 180;
         SetIntensity();
     }
 
@@ -162,16 +162,16 @@ public class TimeManager : MonoBehaviour {
     {
         System.DateTime d = System.DateTime.Now;
         
-        if(lastFrame == -1){
-            lastFrame = d.Second;
+        if(lastSecond == -1){
+            lastSecond = d.Second;
             return;
         }
 
-        if(lastFrame == d.Second){
+        if(lastSecond == d.Second){
             return;
         }
 
-        int diff = d.Second - lastFrame;
+        int diff = d.Second - lastSecond;
 
         if(diff < 0)
         {
@@ -209,6 +209,6 @@ public class TimeManager : MonoBehaviour {
         SetSun();
         SetFog();
 
-        lastFrame = d.Second;
+        lastSecond = d.Second;
     }
 }
