@@ -191,7 +191,7 @@ public class MissionManager : MonoBehaviour
                     int reward = Constants.instance.BaseRewards[i] * (playerLicense + 1);
 
 
-                    reward += (reward / 3) * (int)Account.instance.License;
+                    reward += (reward / 3) * playerLicense;
 
                     if (!curmission.GetComponent<CustomMission>().useEndLocation)
                     {
@@ -203,7 +203,7 @@ public class MissionManager : MonoBehaviour
                     mission.XPReward = Mathf.RoundToInt(Constants.instance.BaseXPReward * Mathf.Pow(Constants.instance.XpModifier[i], Account.instance.PlayerLevel));
                     mission.BreachFee = 25;
                     mission.curCategory = curCategory;
-                    mission.CargoClass = (int)Account.instance.License;
+                    mission.CargoClass = playerLicense;
 
                     GameData.instance.CustomMission.Add(mission);
                     currentCategory++;
@@ -307,7 +307,7 @@ public class MissionManager : MonoBehaviour
             mission.CargoClass = license;
             mission.isDaily = true;
             mission.curDaily = curMission;
-            mission.WithTruck = UnityEngine.Random.Range(2, 5);
+            mission.WithTruck = Random.Range(2, 5);
 
 
             GameData.instance.GeneratedDailyMissions.Add(mission);
