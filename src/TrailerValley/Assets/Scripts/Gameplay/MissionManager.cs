@@ -292,9 +292,7 @@ public class MissionManager : MonoBehaviour
             int reward = curMission.Rewards[curMission.CurrentDay];
            
 
-            float distanceToExpress = 0;
-
-            distanceToExpress = (mission.startLocation.transform.position - mission.endLocation.transform.position).magnitude;
+            float distanceToExpress = (mission.startLocation.transform.position - mission.endLocation.transform.position).magnitude;
             distanceToExpress /= 7.6f - license * 2.4f;
 
             mission.Distance = Mathf.RoundToInt(distanceToExpress);
