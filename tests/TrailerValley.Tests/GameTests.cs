@@ -46,10 +46,12 @@ public class GameTests
                     Assert.Same(LocationManager.instance.Locations[slot.EndLocation], mission.endLocation);
                     Assert.Equal(reward + reward / 3 * license, mission.Reward);
                 }
-                if (mission.curCategory == MissionManager.MissionCategory.PickUpTrailer && !slot.useEndLocation)
-                    Assert.NotSame(mission.cargoLocation, mission.endLocation);
                 if (mission.curCategory == MissionManager.MissionCategory.PickUpTrailer)
+                {
                     Assert.Contains(mission.cargoLocation, mission.startLocation.Connections[license].Connections.Concat(mission.startLocation.Connections[license - 1].Connections));
+                    if (!slot.useEndLocation)
+                        Assert.NotSame(mission.cargoLocation, mission.endLocation);
+                }
                 else
                     Assert.Same(mission.startLocation, mission.cargoLocation);
             }
